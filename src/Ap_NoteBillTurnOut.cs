@@ -1,0 +1,232 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using System.Data;
+using System.Data.SqlClient;
+
+using ZENLEREX.Win.Common;
+using ZENLEREX.Win.UserControl;
+using ZENLEREX.Win.Frm;
+
+namespace ZENLEREX.Client.Ap
+{
+	/// <summary>
+	/// Ap_NoteBillTurnOut 的摘要说明。
+	/// </summary>
+	public class Ap_NoteBillTurnOut : ZENLEREX.Win.Frm.FrmBill
+    {
+		private System.Windows.Forms.ToolBarButton SaveButton;
+		private System.Windows.Forms.ToolBarButton toolBarButton2;
+		private System.Windows.Forms.ToolBarButton ExitButton;
+		private System.Windows.Forms.ToolBarButton SysHelpButton;
+		private System.ComponentModel.IContainer components = null;
+		private int iAddState = 0;
+
+		public Ap_NoteBillTurnOut()
+		{
+			//
+			// Windows 窗体设计器支持所必需的
+			//
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// 清理所有正在使用的资源。
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if( components != null )
+					components.Dispose();
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows 窗体设计器生成的代码
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器
+		/// 修改此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Ap_NoteBillTurnOut));
+			this.SaveButton = new System.Windows.Forms.ToolBarButton();
+			this.toolBarButton2 = new System.Windows.Forms.ToolBarButton();
+			this.ExitButton = new System.Windows.Forms.ToolBarButton();
+			this.SysHelpButton = new System.Windows.Forms.ToolBarButton();
+			// 
+			// imageListBase
+			// 
+			this.imageListBase.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListBase.ImageStream")));
+			// 
+			// toolBarBase
+			// 
+			this.toolBarBase.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
+					 this.SaveButton,
+					 this.toolBarButton2,
+					 this.SysHelpButton,
+					 this.ExitButton});
+			this.toolBarBase.ButtonSize = new System.Drawing.Size(27, 26);
+			this.toolBarBase.Name = "toolBarBase";
+			this.toolBarBase.Size = new System.Drawing.Size(678, 43);
+			this.toolBarBase.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBarBase_ButtonClick);
+			// 
+			// SaveButton
+			// 
+			this.SaveButton.ImageIndex = 2;
+			this.SaveButton.Tag = "SaveButton";
+			this.SaveButton.Text = "保存";
+			this.SaveButton.ToolTipText = "保存单据(F6)";
+			// 
+			// toolBarButton2
+			// 
+			this.toolBarButton2.Pushed = true;
+			this.toolBarButton2.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+			// 
+			// ExitButton
+			// 
+			this.ExitButton.ImageIndex = 13;
+			this.ExitButton.Tag = "ExitButton";
+			this.ExitButton.Text = "退出";
+			// 
+			// SysHelpButton
+			// 
+			this.SysHelpButton.ImageIndex = 12;
+			this.SysHelpButton.Tag = "SysHelpButton";
+			this.SysHelpButton.Text = "帮助";
+			this.SysHelpButton.ToolTipText = "系统帮助信息(F1)";
+			// 
+			// Ap_NoteBillTurnOut
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
+			this.BillCodeObjectCode = "";
+			this.BillIdNumberCode = "";
+			this.BillIDObjectCode = "";
+			this.ClientSize = new System.Drawing.Size(680, 403);
+			this.GetKyYearPeriodDateObjectCode = "BillDate";
+			this.InputTextStylesCode = "Ap_NoteBillTurnOut";
+			this.Name = "Ap_NoteBillTurnOut";
+			this.QueryConditionComObjectCode = "";
+			this.QueryConditionObjectCode = "";
+			this.ServerInsertOperationObjectCode = "Ap_Note_TurnOut";
+			this.ServerQueryOperationObjectCode = "Ap_NoteCh_QueryOne";
+			this.Text = "FrmBill---新增";
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Ap_NoteBillTurnOut_KeyDown);
+			this.OperationStateChange += new System.EventHandler(this.Ap_NoteBillTurnOut_OperationStateChange);
+			this.Load += new System.EventHandler(this.Ap_NoteBillTurnOut_Load);
+
+		}
+		#endregion
+		public int AddState
+		{
+			get{return iAddState;}
+			set{iAddState = value;}
+		}
+		/// <summary>
+		/// Unlike the encashment form, browse state only disables Save and never hides it.
+		/// </summary>
+		private void ToolState()
+		{
+			switch(base.OperationState)
+			{
+				case 0://新增状态
+					this.SaveButton.Enabled = true;
+					break;
+				case 2://浏览状态
+					this.SaveButton.Enabled = false;
+					break;
+			}
+		}
+
+		//更新显示的内容
+		private void BrowseOperation()
+		{
+            DataSet ResultDataSet;
+            
+            // Error text is shown only when the failed query returned a dataset.
+            if (base.QueryOperation(base.ServerQueryOperationObjectCode, out ResultDataSet))
+				base.BillBrowseData(ResultDataSet,false);
+			else
+                if (ResultDataSet != null)
+                    MessageWindow.Show(ResultDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+		//保存单据
+		private void SaveButtonOperation()
+		{
+			if (base.BillDataValidity() == false)
+				return;
+
+			DataSet ResultDataSet;	
+			DataSet ActiveDataSet = base.GetBillData;
+			switch(base.OperationState)
+			{
+				case 0://新增状态
+					// Save is possible only in state 0; a successful insert switches the form to
+					// browse state 2.
+					if (base.SaveOperation(base.ServerInsertOperationObjectCode,ActiveDataSet,out ResultDataSet) == true)
+						base.OperationState = 2;
+					else
+                        MessageWindow.Show(ResultDataSet.Tables[0].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					break;
+			}
+		}
+
+		private void Ap_NoteBillTurnOut_OperationStateChange(object sender, System.EventArgs e)
+		{
+			ToolState();
+			// GetBillIdCodeOperation is empty here, so entering state 0 only refreshes the
+			// toolbar.
+			if(base.OperationState == 0)
+				this.GetBillIdCodeOperation();
+		}
+
+		private void GetBillIdCodeOperation()
+		{
+
+		}
+		private void toolBarBase_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		{
+			if(e.Button.Tag == null) return;
+			switch(e.Button.Tag.ToString())
+			{
+				case "SaveButton":		//保存按钮
+					SaveButtonOperation();
+					break;
+				case "SysHelpButton":
+					SendKeys.Send("{F1}");
+					break;
+				case "ExitButton":			//退出按钮
+					this.Close();
+					break;
+			}
+		}
+
+		private void Ap_NoteBillTurnOut_Load(object sender, System.EventArgs e)
+		{
+            ToolState();
+			if(base.OperationState == 2 || base.Copy == true)
+            {
+                // AddState 1 makes the form load the note itself with Ap_Note_QueryOne instead of
+                // the closing record.
+                if (iAddState == 1)
+                    this.ServerQueryOperationObjectCode = "Ap_Note_QueryOne";
+				this.BrowseOperation();
+				base.Copy = false;
+			}
+		}
+
+		private void Ap_NoteBillTurnOut_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			switch(e.KeyCode)
+			{
+				case Keys.F6 :
+					if(this.SaveButton.Enabled == true)
+						this.SaveButtonOperation();
+					break;
+			}
+		}
+	}
+}
