@@ -469,7 +469,7 @@ namespace ZENLEREX.Client.Ap
 		private void BrowseOperation()
 		{
 			DataSet QueryDs=null;
-			if(QueryOperation(ServerQueryOperationObjectCode,ref QueryDs))
+			if(QueryOperation(ServerQueryOperationObjectCode,out QueryDs))
 			{
 				BillBrowseData(QueryDs,false);  //刷新浏览
 				// In copy mode the approval and status buttons are not set from the data; only the
@@ -515,7 +515,7 @@ namespace ZENLEREX.Client.Ap
             
                     if (OperationState == (int)OperationStateSetting.InputAdd)      //新增
                     {
-                        if (SaveOperation(ServerInsertOperationObjectCode, MyDataSet, ref SaveDs))
+                        if (SaveOperation(ServerInsertOperationObjectCode, MyDataSet, out SaveDs))
                         {
                             OperationState = (int)OperationStateSetting.BrowseState;
                         }
@@ -527,7 +527,7 @@ namespace ZENLEREX.Client.Ap
                     }
                     else if (OperationState == (int)OperationStateSetting.InputUpdate)                 //修改
                     {
-                        if (SaveOperation(ServerUpdateOperationObjectCode, MyDataSet, ref SaveDs))
+                        if (SaveOperation(ServerUpdateOperationObjectCode, MyDataSet, out SaveDs))
                         {
                             OperationState = (int)OperationStateSetting.BrowseState;
                         }

@@ -1,0 +1,39 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Windows.Forms;
+using ZENLEREX.Win.Common;
+
+namespace ZENLEREX.Client.Ap
+{
+	/// <summary>
+	/// 程序入口：设置操作员，运行主窗口
+	/// </summary>
+	public class Program
+	{
+		[STAThread]
+		static void Main()
+		{
+			StaticVariable.OperationUserCode = ConfigurationManager.AppSettings["UserCode"];
+			DataSet UserDs;
+			if (CommonFunction.ServerOperation("Sys_CodeQuery", CommonFunction.ConditionTable("Table", "User", "Code", StaticVariable.OperationUserCode), out UserDs))
+				StaticVariable.OperationUserName = UserDs.Tables[0].Rows[0]["UserName"].ToString();
+			Application.Run(new MainWindow());
+		}
+	}
+
+	/// <summary>
+	/// 主窗口：菜单打开应付票据的各窗体
+	/// </summary>
+	public class MainWindow : Form
+	{
+		public MainWindow()
+		{
+			this.Text = "应付票据";
+			this.ClientSize = new System.Drawing.Size(800, 500);
+			this.Menu = new MainMenu(new MenuItem[] {
+				new MenuItem("应付票据(&P)", new MenuItem[] {
+				})});
+		}
+	}
+}
