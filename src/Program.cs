@@ -33,7 +33,18 @@ namespace ZENLEREX.Client.Ap
 			this.ClientSize = new System.Drawing.Size(800, 500);
 			this.Menu = new MainMenu(new MenuItem[] {
 				new MenuItem("应付票据(&P)", new MenuItem[] {
+					new MenuItem("应付票据录入(&B)", new EventHandler(NoteBillMenu_Click))
 				})});
+		}
+
+		//打开应付票据，以应用服务器中的全部票据作为其翻页数据
+		private void NoteBillMenu_Click(object sender, EventArgs e)
+		{
+			Ap_NoteBill BillForm = new Ap_NoteBill();
+			DataSet NoteDs;
+			if (CommonFunction.ServerOperation("Ap_Note_ConditionQuery", CommonFunction.ConditionTable(), out NoteDs))
+				BillForm.QueryData = NoteDs.Tables["ReturnTable"];
+			BillForm.Show();
 		}
 	}
 }

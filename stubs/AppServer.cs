@@ -82,6 +82,7 @@ namespace ZENLEREX.AppServer
 					return Answer(Query(Note, Request, "ReturnTable"));
 				case "Ap_Note_QueryOne":
 					DataTable One = Note.Clone();
+					One.TableName = "MainTable";
 					One.Columns.Add("CheckerName");
 					One.ImportRow(Find(Note, "NoteID", Value(Request, "NoteID"), "单据不存在！"));
 					DataRow User = Find(Data.Tables["User"], "UserCode", One.Rows[0]["Checker"].ToString(), null);

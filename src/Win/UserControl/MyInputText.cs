@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace ZENLEREX.Win.UserControl
+{
+	/// <summary>
+	/// 输入框
+	/// </summary>
+	public class MyInputText : TextBox
+	{
+	}
+}
