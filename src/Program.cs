@@ -33,7 +33,8 @@ namespace ZENLEREX.Client.Ap
 			this.ClientSize = new System.Drawing.Size(800, 500);
 			this.Menu = new MainMenu(new MenuItem[] {
 				new MenuItem("应付票据(&P)", new MenuItem[] {
-					new MenuItem("应付票据录入(&B)", new EventHandler(NoteBillMenu_Click))
+					new MenuItem("应付票据录入(&B)", new EventHandler(NoteBillMenu_Click)),
+					new MenuItem("应付票据变动列表(&L)", delegate { new Ap_NoteChList().Show(); })
 				})});
 		}
 

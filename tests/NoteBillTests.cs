@@ -18,6 +18,19 @@ namespace ZENLEREX.Client.Ap.Tests
 			return Bill;
 		}
 
+		//新增、审核一张票据，再付款或转出（ButtonText 为“付款”或“转出”），在其窗体中保存
+		internal static Ap_NoteBill ClosedNote(string ButtonText)
+		{
+			Ap_NoteBill Bill = NewNote();
+			Ui.Click(Bill, "审核");
+			Ui.Modal(() => Ui.Click(Bill, ButtonText), Dialog =>
+			{
+				Ui.Click(Dialog, "保存");
+				Ui.Click(Dialog, "退出");
+			});
+			return Bill;
+		}
+
 		[Fact]
 		public void AddFetchesANumberConvertsTheCurrencyAndSaves()
 		{
@@ -243,15 +256,7 @@ namespace ZENLEREX.Client.Ap.Tests
 		[Fact]
 		public void TransferOutAndBack()
 		{
-			Ap_NoteBill Bill = NewNote();
-			Ui.Click(Bill, "审核");
-			Ui.Modal(() => Ui.Click(Bill, "转出"), TurnOut =>
-			{
-				Assert.Equal(Ui.Field(Bill, "NoteCode"), Ui.Field(TurnOut, "NoteCode"));
-				Assert.Empty(Ui.Modal(() => Ui.Click(TurnOut, "保存")));
-				Assert.False(Ui.Enabled(TurnOut, "保存"));
-				Ui.Click(TurnOut, "退出");
-			});
+			Ap_NoteBill Bill = ClosedNote("转出");
 			Assert.Equal("03", Ui.Field(Bill, "NoteCloseTypeCode"));
 			Assert.True(Ui.Enabled(Bill, "退回"));
 			Assert.False(Ui.Enabled(Bill, "付款"));

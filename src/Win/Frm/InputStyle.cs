@@ -28,10 +28,10 @@ namespace ZENLEREX.Win.Frm
 			return Document.SelectNodes("/InputStyles/Style[@Code='" + StyleCode + "']/Field");
 		}
 
-		//按样式在 Parent 上建立标签和输入控件（控件名为字段名，Tag 为字段），自 Top 起每行三个
-		public static void CreateControls(Control Parent, string StyleCode, int Top)
+		//按样式在 Parent 上建立标签和输入控件（控件名为字段名，Tag 为字段），自 Top 起按窗体宽度每行排几个；返回其下沿
+		public static int CreateControls(Control Parent, string StyleCode, int Top)
 		{
-			int Index = 0;
+			int Index = 0, PerRow = Math.Max(1, Parent.ClientSize.Width / 220);
 			foreach (XmlElement Field in Fields(StyleCode))
 			{
 				Control Input = new MyInputText();
@@ -54,13 +54,14 @@ namespace ZENLEREX.Win.Frm
 				{
 					Label Caption = new Label();
 					Caption.Text = Field.GetAttribute("Caption");
-					Caption.SetBounds(10 + Index % 3 * 220, Top + Index / 3 * 28, 80, 20);
-					Input.SetBounds(90 + Index % 3 * 220, Top + Index / 3 * 28, 130, 20);
+					Caption.SetBounds(10 + Index % PerRow * 220, Top + Index / PerRow * 28, 80, 20);
+					Input.SetBounds(90 + Index % PerRow * 220, Top + Index / PerRow * 28, 130, 20);
 					Parent.Controls.Add(Caption);
 					Index++;
 				}
 				Parent.Controls.Add(Input);
 			}
+			return Top + (Index + PerRow - 1) / PerRow * 28;
 		}
 
 		//Parent 上按样式建立的输入控件
