@@ -71,12 +71,13 @@ namespace ZENLEREX.AppServer
 					DataTable Code = Data.Tables[Value(Request, "Table")];
 					if (Code == null)
 						throw new ApplicationException("代码表不存在！");
+					string CodeValue = Value(Request, "Code");
 					DataTable CodeRows = Code.Clone();
 					foreach (DataRow Dr in Code.Rows)
-						if (Value(Request, "Code") == "" || Dr[0].ToString() == Value(Request, "Code"))
+						if (CodeValue == "" || Dr[0].ToString() == CodeValue)
 							CodeRows.ImportRow(Dr);
 					if (CodeRows.Rows.Count == 0)
-						throw new ApplicationException("代码[" + Value(Request, "Code") + "]不存在！");
+						throw new ApplicationException("代码[" + CodeValue + "]不存在！");
 					return Answer(CodeRows);
 				case "Ap_Note_ConditionQuery":
 					return Answer(Query(Note, Request, "ReturnTable"));

@@ -274,12 +274,14 @@ namespace ZENLEREX.Win.Frm
 
 		public bool TopPage()
 		{
-			return QueryIndex() > 0 && MoveTo(QueryIndex() - 1);
+			int Index = QueryIndex();
+			return Index > 0 && MoveTo(Index - 1);
 		}
 
 		public bool DownPage()
 		{
-			return QueryIndex() >= 0 && MoveTo(QueryIndex() + 1);
+			int Index = QueryIndex();
+			return Index >= 0 && MoveTo(Index + 1);
 		}
 
 		public bool EndPage()
