@@ -94,6 +94,8 @@ namespace ZENLEREX.Client.Ap.Tests
 			Assert.Equal("", Ui.Field(Bill, "PayApplyCode"));
 			Ui.Modal(() => Ui.Click(Bill, "引用"), Dialog =>
 			{
+				foreach (string Name in new[] { "QueryButton", "AllSelectButton", "AllClearButton", "OkButton", "CancelOperationButton", "gridQuery1" })
+					Assert.True(Dialog.ClientRectangle.Contains(Ui.Input(Dialog, Name).Bounds), Name + " 不在窗体内");
 				Assert.Equal(new[] { "请选定一条付款申请单分录！" }, Ui.Modal(() => Ui.Press(Dialog, "OkButton")));
 				Assert.True(Dialog.Visible);
 				Ui.Press(Dialog, "QueryButton");

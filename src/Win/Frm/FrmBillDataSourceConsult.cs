@@ -25,6 +25,8 @@ namespace ZENLEREX.Win.Frm
 
 		public FrmBillDataSourceConsult()
 		{
+			//下列布局按此客户区大小画出；先设好，锚定的控件才不随引用窗体再设的大小移出窗体
+			this.ClientSize = new System.Drawing.Size(592, 325);
 			this.QueryButton = NewButton("查询", 0);
 			this.AllSelectButton = NewButton("全选", 1);
 			this.AllClearButton = NewButton("全清", 2);
