@@ -205,6 +205,7 @@ namespace ZENLEREX.Client.Ap
 					clsCommonProcess.BrowseRowData(TitleBar,"QueryCondition",QueryInputDlg.TitleCondition);
 					base.QueryOperation();
 				}
+				QueryInputDlg.Dispose();
 			}
 			else
 				if (QueryCondition != null)
