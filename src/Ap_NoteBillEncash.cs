@@ -140,10 +140,10 @@ namespace ZENLEREX.Client.Ap
 		{
 			switch(base.OperationState)
 			{
-				case 0://新增状态
+				case (int)OperationStateSetting.InputAdd://新增状态
 					this.SaveButton.Enabled = true;
 					break;
-				case 2://浏览状态
+				case (int)OperationStateSetting.BrowseState://浏览状态
 					// With QueryState 0 a browsed bill keeps Save visible but disabled; any other
 					// value hides Save and its separator.
 					if(QueryState == 0)
@@ -187,11 +187,11 @@ namespace ZENLEREX.Client.Ap
 			DataSet ActiveDataSet = base.GetBillData;
 			switch(base.OperationState)
 			{
-				case 0://新增状态
+				case (int)OperationStateSetting.InputAdd://新增状态
 					// Only state 0 can save; after a successful insert the form moves to browse
 					// state, which disables Save through the state change handler.
 					if (base.SaveOperation(base.ServerInsertOperationObjectCode,ActiveDataSet,out ResultDataSet) == true)
-						base.OperationState = 2;
+						base.OperationState = (int)OperationStateSetting.BrowseState;
 					else
                         MessageWindow.Show(ResultDataSet.Tables[0].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					break;
@@ -202,7 +202,7 @@ namespace ZENLEREX.Client.Ap
 			ToolState();
 			// A fresh bill id and code are fetched each time the form enters state 0, numbered by
 			// the bill date field.
-			if(base.OperationState == 0)
+			if(base.OperationState == (int)OperationStateSetting.InputAdd)
 				this.GetBillIdCodeOperation();
 		}
 
@@ -235,11 +235,11 @@ namespace ZENLEREX.Client.Ap
 		private void Ap_NoteBillEncash_Load(object sender, System.EventArgs e)
         {
             ToolState();
-			if(base.OperationState == 2 || base.Copy == true)
+			if(base.OperationState == (int)OperationStateSetting.BrowseState || base.Copy == true)
 			{
                 // AddState 1 switches browsing from the closing record query to the note query,
                 // and it must be set before Load.
-                if (iAddState == 1)
+                if (iAddState == (int)OperationStateSetting.InputUpdate)
                     this.ServerQueryOperationObjectCode = "Ap_Note_QueryOne";
 				this.BrowseOperation();
 				base.Copy = false;

@@ -132,10 +132,10 @@ namespace ZENLEREX.Client.Ap
 		{
 			switch(base.OperationState)
 			{
-				case 0://新增状态
+				case (int)OperationStateSetting.InputAdd://新增状态
 					this.SaveButton.Enabled = true;
 					break;
-				case 2://浏览状态
+				case (int)OperationStateSetting.BrowseState://浏览状态
 					this.SaveButton.Enabled = false;
 					break;
 			}
@@ -163,11 +163,11 @@ namespace ZENLEREX.Client.Ap
 			DataSet ActiveDataSet = base.GetBillData;
 			switch(base.OperationState)
 			{
-				case 0://新增状态
+				case (int)OperationStateSetting.InputAdd://新增状态
 					// Save is possible only in state 0; a successful insert switches the form to
 					// browse state 2.
 					if (base.SaveOperation(base.ServerInsertOperationObjectCode,ActiveDataSet,out ResultDataSet) == true)
-						base.OperationState = 2;
+						base.OperationState = (int)OperationStateSetting.BrowseState;
 					else
                         MessageWindow.Show(ResultDataSet.Tables[0].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					break;
@@ -179,7 +179,7 @@ namespace ZENLEREX.Client.Ap
 			ToolState();
 			// GetBillIdCodeOperation is empty here, so entering state 0 only refreshes the
 			// toolbar.
-			if(base.OperationState == 0)
+			if(base.OperationState == (int)OperationStateSetting.InputAdd)
 				this.GetBillIdCodeOperation();
 		}
 
@@ -207,11 +207,11 @@ namespace ZENLEREX.Client.Ap
 		private void Ap_NoteBillTurnOut_Load(object sender, System.EventArgs e)
 		{
             ToolState();
-			if(base.OperationState == 2 || base.Copy == true)
+			if(base.OperationState == (int)OperationStateSetting.BrowseState || base.Copy == true)
             {
                 // AddState 1 makes the form load the note itself with Ap_Note_QueryOne instead of
                 // the closing record.
-                if (iAddState == 1)
+                if (iAddState == (int)OperationStateSetting.InputUpdate)
                     this.ServerQueryOperationObjectCode = "Ap_Note_QueryOne";
 				this.BrowseOperation();
 				base.Copy = false;

@@ -213,7 +213,7 @@ namespace ZENLEREX.Client.Ap
 		}
 		private void gridQuery1_DoubleClick(object sender, System.EventArgs e)
 		{
-			BrowseRowOperation(2,false);
+			BrowseRowOperation((int)OperationStateSetting.BrowseState,false);
 		}
 		private void BaseSettoolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
@@ -221,7 +221,7 @@ namespace ZENLEREX.Client.Ap
 			switch(e.Button.Tag.ToString())
 			{
 				case "BrowseButton":		//浏览
-					BrowseRowOperation(2,false);
+					BrowseRowOperation((int)OperationStateSetting.BrowseState,false);
 					break;
 				case "RefreshButton":		//刷新按钮
 					this.QueryButtonOperation(false);
@@ -256,7 +256,7 @@ namespace ZENLEREX.Client.Ap
 			// opens modeless.
 			Ap_NoteBillEncash BillForm = new Ap_NoteBillEncash();
 			BillForm.QueryCondition = BrowseRowQueryCondition;
-			BillForm.OperationState = 2;
+			BillForm.OperationState = (int)OperationStateSetting.BrowseState;
 			BillForm.QueryData = this.QueryReturnTable;
 			BillForm.Show();
 		}
@@ -265,7 +265,7 @@ namespace ZENLEREX.Client.Ap
 		{
 			Ap_NoteBillTurnOut BillForm = new Ap_NoteBillTurnOut();
 			BillForm.QueryCondition = BrowseRowQueryCondition;
-			BillForm.OperationState = 2;
+			BillForm.OperationState = (int)OperationStateSetting.BrowseState;
 			BillForm.QueryData = this.QueryReturnTable;
 			BillForm.Show();
 		}
