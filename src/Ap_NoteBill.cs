@@ -596,7 +596,7 @@ namespace ZENLEREX.Client.Ap
         {
             // When a payment application is linked, the supplier comes from it and is made
             // read-only. An empty value or the text "null" counts as not linked.
-            if (((MyInputText) FindControl("PayApplyCode")).Text != "" && ((MyInputText) FindControl("PayApplyCode")).Text != "null")
+            if (FindControl("PayApplyCode").Text != "" && FindControl("PayApplyCode").Text != "null")
                 ((MyInputText)FindControl("SupplierCode")).ReadOnly = true;
             else
                 ((MyInputText)FindControl("SupplierCode")).ReadOnly = false;
@@ -1003,7 +1003,7 @@ namespace ZENLEREX.Client.Ap
 		{
 			// A Voucher value of "0" blocks any payment on the note. Any other text, including
 			// empty, lets it through.
-			if(((MyInputText)FindControl("Voucher")).Text=="0")
+			if(FindControl("Voucher").Text=="0")
 			{
 				MessageWindow.Show("应付票据未生成凭证,不能做票据变动！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Information);
 				return;
