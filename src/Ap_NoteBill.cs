@@ -587,12 +587,12 @@ namespace ZENLEREX.Client.Ap
 				// it into the bill controls. The company is then locked to the referenced record.
 				BillReferForm.SelectData.Tables[0].TableName=MainTableName;
 				BillBrowseData(BillReferForm.SelectData,true);
-				UptateInputControlStateData();
+				UpdateInputControlStateData();
 				FindControl("CompanyID").Enabled = false;
 			}
 		}
 
-        private void UptateInputControlStateData()
+        private void UpdateInputControlStateData()
         {
             // When a payment application is linked, the supplier comes from it and is made
             // read-only. An empty value or the text "null" counts as not linked.

@@ -142,7 +142,7 @@ namespace ZENLEREX.Client.Ap
             // Ap_NoteChList
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
-            this.BrowseQueryConditionColmnsCode = "NoteCloseID";
+            this.BrowseQueryConditionColumnsCode = "NoteCloseID";
             this.ClientSize = new System.Drawing.Size(536, 309);
             this.InputControlsStylesCode = "Ap_NoteChList";
             this.Name = "Ap_NoteChList";
@@ -166,7 +166,7 @@ namespace ZENLEREX.Client.Ap
 			if (gridQuery1.Rows.Count == this.gridQuery1.Rows.Fixed || gridQuery1.Row == this.gridQuery1.Rows.Fixed-1)
 				return ;
 			//判断单据标识是否为空
-			if (this.gridQuery1[gridQuery1.Row,base.BrowseQueryConditionColmnsCode] == null || this.gridQuery1[gridQuery1.Row,base.BrowseQueryConditionColmnsCode].ToString().Trim () == "0")
+			if (this.gridQuery1[gridQuery1.Row,base.BrowseQueryConditionColumnsCode] == null || this.gridQuery1[gridQuery1.Row,base.BrowseQueryConditionColumnsCode].ToString().Trim () == "0")
 				return ;
 
 			//获取当前记录的单据标识

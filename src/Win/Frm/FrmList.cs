@@ -17,7 +17,7 @@ namespace ZENLEREX.Win.Frm
 		protected GridQuery gridQuery1;
 		protected DataTable BrowseRowQueryCondition;		//当前行的单据条件（Name、Value）
 
-		public string BrowseQueryConditionColmnsCode { get; set; }
+		public string BrowseQueryConditionColumnsCode { get; set; }
 		public string InputControlsStylesCode { get; set; }	//表格列的样式
 		public string QueryReturnTableName { get; set; }
 		public string ServerQueryOperationObjectCode { get; set; }
@@ -73,8 +73,8 @@ namespace ZENLEREX.Win.Frm
 		//当前行的单据标识作为浏览条件
 		public void UpdateBrowseRowQueryCondition()
 		{
-			BrowseRowQueryCondition = CommonFunction.ConditionTable(BrowseQueryConditionColmnsCode,
-				gridQuery1[gridQuery1.Row, BrowseQueryConditionColmnsCode].ToString());
+			BrowseRowQueryCondition = CommonFunction.ConditionTable(BrowseQueryConditionColumnsCode,
+				gridQuery1[gridQuery1.Row, BrowseQueryConditionColumnsCode].ToString());
 		}
 	}
 }
